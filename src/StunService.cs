@@ -5,7 +5,7 @@ using BraraVan.Infrastructure.Models;
 namespace BraraVan.P2PServices.Services;
 
 /// <summary>
-/// Finds this machine's UDP endpoint as the STUN server that the setting StunServer names sees it.
+/// Finds this machine's UDP endpoint as seen by the STUN server named by the setting StunServer.
 /// </summary>
 public static class StunService
 {
