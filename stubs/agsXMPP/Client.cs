@@ -53,7 +53,10 @@ public class XmppClientConnection
         _stream = new TcpClient(Server, 5222).GetStream();
         OpenStream();
         Send($"<auth xmlns='urn:ietf:params:xml:ns:xmpp-sasl' mechanism='PLAIN'>{Convert.ToBase64String(Encoding.UTF8.GetBytes($"\0{Username}\0{Password}"))}</auth>");
-        Read().First();
+        if (Read().First().Name.LocalName != "success")
+        {
+            throw new IOException("login refused");
+        }
         OpenStream();
         Send($"<iq type='set' id='bind'><bind xmlns='urn:ietf:params:xml:ns:xmpp-bind'><resource>{Resource}</resource></bind></iq>");
         MyJID = new Jid(Read().First().Value);
