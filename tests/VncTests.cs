@@ -39,6 +39,7 @@ public class VncTests
     public void ViewRequestCarriesStunEndpointsAndGetsResultOrErrorReplies()
     {
         var id = Alice.Vnc.RequestVncView(ToBob, out var stun);
+        Assert.Null(ToBob.Jid.Resource);
         var request = Take("set description-info vnc-view");
         Assert.Equal(id, request.Id);
         var candidates = request.Descendants().Where(e => e.Name.LocalName == "candidate").Select(c => $"{c.Attribute("protocol").Value} {c.Attribute("type").Value} {c.Attribute("ip").Value}:{c.Attribute("port").Value}");

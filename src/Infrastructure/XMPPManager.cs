@@ -9,5 +9,5 @@ namespace BraraVan.Infrastructure.Common;
 [Export]
 public class XMPPManager
 {
-    public XmppClientConnection XmppCon { get; } = new XmppClientConnection();
+    public XmppClientConnection XmppCon { get; } = new();
 }

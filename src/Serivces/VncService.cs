@@ -35,7 +35,7 @@ namespace BraraVan.Modules.Vnc.Serivces
         private void InitRoster(RosterInfo roster)
         {
             _roster = roster;
-            _to = _roster.Jid;
+            _to = new Jid(_roster.Jid.ToString());
             // A bare contact JID gets this connection's own resource, on the assumption that the
             // peer runs under the same resource name.
             if (string.IsNullOrEmpty(_to.Resource))

@@ -35,7 +35,7 @@ public class JingleIq : IQ
         Add(Jingle);
     }
 
-    public Jingle Jingle { get; } = new Jingle();
+    public Jingle Jingle { get; } = new();
 }
 
 public class Jingle : Element
