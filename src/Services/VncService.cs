@@ -9,7 +9,7 @@ using agsXMPP.protocol.client;
 using BraraVan.Infrastructure.Common;
 using BraraVan.Infrastructure.Models;
 
-namespace BraraVan.Modules.Vnc.Serivces
+namespace BraraVan.Modules.Vnc.Services
 {
     [InheritedExport(typeof(IVncService))]
     public class VncService : IVncService
