@@ -23,9 +23,9 @@ namespace BraraVan.Modules.Vnc.Services
         private RosterInfo _roster;
         public event IqCB JingleIqCallback;
         [ImportingConstructor]
-        public VncService(XMPPManager mamager, ILoggerFacade logger)
+        public VncService(XMPPManager manager, ILoggerFacade logger)
         {
-            _manager = mamager;
+            _manager = manager;
             _logger = logger;
             // One session id per service instance, so every request, accept and terminate sent by
             // this instance carries the same Sid.
@@ -78,7 +78,7 @@ namespace BraraVan.Modules.Vnc.Services
             var jingleIq = GetVncJingleIq(DescriptionMedia.vnc_view, JingleAction.transport_info, out stunInfo);
             _manager.XmppCon.IqGrabber.SendIq(jingleIq, VncJingleIqCallback);
         }
-        private JingleIq GetVncJingleIq(DescriptionMedia dedia, JingleAction action, out StunInfo stunInfo)
+        private JingleIq GetVncJingleIq(DescriptionMedia media, JingleAction action, out StunInfo stunInfo)
         {
             // Address discovery runs on every request and accept, and the caller receives the same
             // endpoints that are sent to the peer.
@@ -89,7 +89,7 @@ namespace BraraVan.Modules.Vnc.Services
             jingleIq.Jingle.Initiator = _from;
             jingleIq.Jingle.Sid = jingleSid;
             Description des = new Description();
-            des.Media = dedia;
+            des.Media = media;
 
             Transport trans = new Transport();
             // Local host endpoint first, then the public endpoint found by discovery, both offered
@@ -101,7 +101,7 @@ namespace BraraVan.Modules.Vnc.Services
                 Protocol = CandidateProtocol.udp,
                 Type = CandidateType.host
             };
-            Candidate nendopint = new Candidate()
+            Candidate nendpoint = new Candidate()
             {
                 Ip = localInfo.NatIPEndPoint.Address,
                 Port = localInfo.NatIPEndPoint.Port,
@@ -109,7 +109,7 @@ namespace BraraVan.Modules.Vnc.Services
                 Type = CandidateType.srflx
             };
             trans.AddCandidate(lendpoint);
-            trans.AddCandidate(nendopint);
+            trans.AddCandidate(nendpoint);
             var content = new Content();
             content.AddChild(des);
             content.AddChild(trans);
